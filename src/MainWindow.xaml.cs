@@ -1,4 +1,3 @@
-using Microsoft.Windows.Controls;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -129,7 +128,7 @@ namespace ColorTrack
 
                 // Subscribed in code rather than XAML. The handler keeps only the Detail and Value
                 // columns.
-                this.dataGrid1.AutoGeneratingColumn += new EventHandler<Microsoft.Windows.Controls.DataGridAutoGeneratingColumnEventArgs>(this.MyDataGrid_AutoGeneratingColumn);
+                this.dataGrid1.AutoGeneratingColumn += new EventHandler<System.Windows.Controls.DataGridAutoGeneratingColumnEventArgs>(this.MyDataGrid_AutoGeneratingColumn);
 
                 CreateColorTracksDirectory();
 
@@ -138,8 +137,8 @@ namespace ColorTrack
                 this._CurrentDirectory = _DefaultDirectory;
                 _chartController.currentDirectory = this._CurrentDirectory;
 
-                this.dataGrid1.HeadersVisibility = Microsoft.Windows.Controls.DataGridHeadersVisibility.Column;
-                this.TrackTableDataGrid.HeadersVisibility = Microsoft.Windows.Controls.DataGridHeadersVisibility.Column;
+                this.dataGrid1.HeadersVisibility = System.Windows.Controls.DataGridHeadersVisibility.Column;
+                this.TrackTableDataGrid.HeadersVisibility = System.Windows.Controls.DataGridHeadersVisibility.Column;
 
                 listBoxColorTracks.ItemsSource = TrackPanelCollection;
 
@@ -147,9 +146,9 @@ namespace ColorTrack
                 // Timer 1 drives the chart's one-second sampling as well as its own label.
                 this._roastTimer1.TimerTickedOneSecInterval += new System.EventHandler<SenderEventArgs>(this._chartController.OnTimerTickOneSecInterval);
 
-                this.DataGridBaselineMetaData.AutoGeneratingColumn += new EventHandler<Microsoft.Windows.Controls.DataGridAutoGeneratingColumnEventArgs>(this.DataGridBaselineMetaData_AutoGeneratingColumn);
+                this.DataGridBaselineMetaData.AutoGeneratingColumn += new EventHandler<System.Windows.Controls.DataGridAutoGeneratingColumnEventArgs>(this.DataGridBaselineMetaData_AutoGeneratingColumn);
 
-                this.DataGridBaselineMetaData.HeadersVisibility = Microsoft.Windows.Controls.DataGridHeadersVisibility.Column;
+                this.DataGridBaselineMetaData.HeadersVisibility = System.Windows.Controls.DataGridHeadersVisibility.Column;
 
                 LaserReadingAdjustments.SetLaserToBaselineAdjustments();
 
@@ -312,21 +311,21 @@ namespace ColorTrack
         /// ElapsedTime and BaseElapsedTime get template columns from the window resources that show
         /// one decimal, for example 12.3456 as 12.3. Other columns keep the generated defaults.
         /// </summary>
-        private void TrackTableDataGrid_AutoGeneratingColumn(object sender, Microsoft.Windows.Controls.DataGridAutoGeneratingColumnEventArgs e)
+        private void TrackTableDataGrid_AutoGeneratingColumn(object sender, System.Windows.Controls.DataGridAutoGeneratingColumnEventArgs e)
         {
             //ElapsedTime column font style (elapsed times with decimals)
             try
             {
                 if (e.PropertyName == "ElapsedTime")
                 {
-                    Microsoft.Windows.Controls.DataGridTemplateColumn elapsedTimeColumn = new Microsoft.Windows.Controls.DataGridTemplateColumn();
+                    System.Windows.Controls.DataGridTemplateColumn elapsedTimeColumn = new System.Windows.Controls.DataGridTemplateColumn();
                     elapsedTimeColumn.Header = e.PropertyName;
                     elapsedTimeColumn.CellTemplate = this.FindResource("ElapsedTimeCell") as DataTemplate;
                     e.Column = elapsedTimeColumn;
                 }
                 if (e.PropertyName == "BaseElapsedTime")
                 {
-                    Microsoft.Windows.Controls.DataGridTemplateColumn baseElapsedTimeColumn = new Microsoft.Windows.Controls.DataGridTemplateColumn();
+                    System.Windows.Controls.DataGridTemplateColumn baseElapsedTimeColumn = new System.Windows.Controls.DataGridTemplateColumn();
                     baseElapsedTimeColumn.Header = e.PropertyName;
                     baseElapsedTimeColumn.CellTemplate = this.FindResource("BaseElapsedTimeCell") as DataTemplate;
                     e.Column = baseElapsedTimeColumn;
@@ -339,7 +338,7 @@ namespace ColorTrack
             }        
         }
 
-        private void DataGridBaselineMetaData_AutoGeneratingColumn(object sender, Microsoft.Windows.Controls.DataGridAutoGeneratingColumnEventArgs e)
+        private void DataGridBaselineMetaData_AutoGeneratingColumn(object sender, System.Windows.Controls.DataGridAutoGeneratingColumnEventArgs e)
         {
             //MetaData Detail and Value columns header text and widths
             try
@@ -372,7 +371,7 @@ namespace ColorTrack
         /// PermanentName, stays hidden. The header text "Detail(s)" is what dataGrid1_BeginningEdit
         /// compares against, so both must change together.
         /// </summary>
-        private void MyDataGrid_AutoGeneratingColumn(object sender, Microsoft.Windows.Controls.DataGridAutoGeneratingColumnEventArgs e)
+        private void MyDataGrid_AutoGeneratingColumn(object sender, System.Windows.Controls.DataGridAutoGeneratingColumnEventArgs e)
         {
             //hide permanent columns and change width of visible columns
             try
@@ -1602,7 +1601,7 @@ namespace ColorTrack
                 string[] sfiles = dlg.SafeFileNames;
                 if (sfiles.Length > 0)
                 {
-                    OpenFile(sfiles[0]);
+                    OpenFile(files[0]);
                 }
                 
 
@@ -1921,11 +1920,11 @@ namespace ColorTrack
             }         
         }
 
-        private void dataGrid1_CellEditEnding(object sender, Microsoft.Windows.Controls.DataGridCellEditEndingEventArgs e)
+        private void dataGrid1_CellEditEnding(object sender, System.Windows.Controls.DataGridCellEditEndingEventArgs e)
         {
             SetChangeFlags(true, _IsDataPointsChanged, true);
         }
-        private void TrackTableDataGrid_CellEditEnding(object sender, Microsoft.Windows.Controls.DataGridCellEditEndingEventArgs e)
+        private void TrackTableDataGrid_CellEditEnding(object sender, System.Windows.Controls.DataGridCellEditEndingEventArgs e)
         {
             SetChangeFlags(true, true, _IsDetailsChanged);
         }
@@ -2173,10 +2172,10 @@ namespace ColorTrack
 
         private void DeleteButton_Click(object sender, RoutedEventArgs e)
         {
-            IList<Microsoft.Windows.Controls.DataGridCellInfo> info = dataGrid1.SelectedCells;
+            IList<System.Windows.Controls.DataGridCellInfo> info = dataGrid1.SelectedCells;
             if (info != null)
             {
-                foreach (Microsoft.Windows.Controls.DataGridCellInfo cell in info)
+                foreach (System.Windows.Controls.DataGridCellInfo cell in info)
                 {
                     MetaData first = cell.Item as MetaData;
                     _MetaDataCollection.Remove(first);
@@ -2722,7 +2721,7 @@ namespace ColorTrack
         /// row it is saved to. Their values stay editable. This check relies on the "Detail(s)"
         /// header set in MyDataGrid_AutoGeneratingColumn.
         /// </summary>
-        private void dataGrid1_BeginningEdit(object sender, Microsoft.Windows.Controls.DataGridBeginningEditEventArgs e)
+        private void dataGrid1_BeginningEdit(object sender, System.Windows.Controls.DataGridBeginningEditEventArgs e)
         {
             MetaData md = e.Row.Item as MetaData;
             string header_ = e.Column.Header.ToString();

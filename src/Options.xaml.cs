@@ -85,9 +85,9 @@ namespace ColorTrack
             Properties.Settings.Default.MaxTemp = maxTemp;
             // Both events are raised without a null check, so each needs a subscriber before OK is
             // pressed.
+            _defaultDirectory = textBox1.Text.Trim();            
             OnChangeDefaultDirectory(this, new SenderEventArgs(_defaultDirectory));
 
-            _defaultDirectory = textBox1.Text.Trim();            
             OnChangeAxisMaxValues(this, new SenderEventArgs(maxLaser, maxTemp, true));
 
             Close();

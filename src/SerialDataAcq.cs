@@ -302,7 +302,7 @@ namespace ColorTrack
 
                 if (unitCode1 == 0)
                 {
-                    unit1 = (int)ThermocoupleForm.ThermoUnits.Celcius;              
+                    unit1 = (int)ThermocoupleForm.ThermoUnits.Celsius;              
                 }
                 else if (unitCode1 == 2)
                 {
@@ -320,7 +320,7 @@ namespace ColorTrack
                 int unit2;
                 if (unitCode2 == 0)
                 {                    
-                    unit2 = (int)ThermocoupleForm.ThermoUnits.Celcius;
+                    unit2 = (int)ThermocoupleForm.ThermoUnits.Celsius;
                 }
                 else if (unitCode2 == 2)
                 {                    

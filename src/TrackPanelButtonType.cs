@@ -1,0 +1,14 @@
+namespace ColorTrack
+{
+    /// <summary>
+    /// The kinds of entry in the track browser.
+    /// </summary>
+    public enum TrackPanelButtonType
+    {
+        None,
+        UpOneLevel,
+        NewTrack,
+        Directory,
+        Track
+    }
+}
