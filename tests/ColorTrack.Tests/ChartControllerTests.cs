@@ -143,12 +143,12 @@ namespace ColorTrack.Tests
             Chart chartCtrl = new Chart();
             ChartController chart = new ChartController(chartCtrl, null);
 
-            chart.HideSeries(1);
-            chart.HideSeries(9);
-            Assert.Equal(new[] { true, false, true, true, true }, chartCtrl.Series.ConvertAll(s => s.Visible));
-            chart.UnHideSeries(1);
-            chart.UnHideSeries(9);
-            Assert.True(chartCtrl.Series[1].Visible);
+            chart.HideSeries(4);
+            chart.HideSeries(5);
+            Assert.Equal(new[] { true, true, true, true, false }, chartCtrl.Series.ConvertAll(s => s.Visible));
+            chart.UnHideSeries(4);
+            chart.UnHideSeries(5);
+            Assert.True(chartCtrl.Series[4].Visible);
         }
 
         [Fact]
