@@ -645,14 +645,14 @@ namespace ColorTrack
 
 
         /// <summary>
-        /// Same walk as OnAddGasNumber, but the seconds are not incremented. Example: picking 2:30
-        /// changes the first row at 149 s or later, then matching rows at 150 s or later.
+        /// Same walk as OnAddGasNumber, with the same added second. Example: picking 2:30
+        /// changes the first row at 150 s or later, then matching rows at 151 s or later.
         /// </summary>
         public void OnAddAirNumber(object sender, SenderEventArgs e)
         {
 
             var tbMins = e.iMsg2;
-            var tbSecs = e.iMsg3;
+            var tbSecs = e.iMsg3 + 1;
 
             try
             {

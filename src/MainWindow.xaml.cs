@@ -309,11 +309,11 @@ namespace ColorTrack
 
         /// <summary>
         /// ElapsedTime and BaseElapsedTime get template columns from the window resources that show
-        /// one decimal, for example 12.3456 as 12.3. Other columns keep the generated defaults.
+        /// the time as the chart's time axis does, for example 0:05. Other columns keep the generated defaults.
         /// </summary>
         private void TrackTableDataGrid_AutoGeneratingColumn(object sender, System.Windows.Controls.DataGridAutoGeneratingColumnEventArgs e)
         {
-            //ElapsedTime column font style (elapsed times with decimals)
+            //ElapsedTime column font style (elapsed times as m:ss)
             try
             {
                 if (e.PropertyName == "ElapsedTime")
@@ -1138,11 +1138,11 @@ namespace ColorTrack
         {
             try
             {
+                CheckAndStopIfRecording();
                 HideBaselineNumbers();
                 _fileLoaded = false;
                 _roastTimer1.Reset();
                 _roastTimer2.Reset();
-                CheckAndStopIfRecording();
                 AskToSaveChanges(); 
                 string track = "ColorTrack-Realtime";
                 string file = "DefaultTrackFile.xml";
@@ -1674,6 +1674,11 @@ namespace ColorTrack
         {
             float laser = (float)e.num;
             float temp = (float)e.num2;
+            if (MenuItemFullView.IsChecked)
+            {
+                _chartController.RemoveFixedAxis();
+                _chartController.SetFixedAxis(laser, temp);
+            }
         }
 
         /// <summary>
@@ -2172,7 +2177,7 @@ namespace ColorTrack
 
         private void DeleteButton_Click(object sender, RoutedEventArgs e)
         {
-            IList<System.Windows.Controls.DataGridCellInfo> info = dataGrid1.SelectedCells;
+            IList<System.Windows.Controls.DataGridCellInfo> info = new List<System.Windows.Controls.DataGridCellInfo>(dataGrid1.SelectedCells);
             if (info != null)
             {
                 foreach (System.Windows.Controls.DataGridCellInfo cell in info)
@@ -2421,7 +2426,9 @@ namespace ColorTrack
 
         private void TrackTableDataGrid_GotFocus(object sender, RoutedEventArgs e)
         {
-            TrackTableDataGrid.Items.Refresh(); 
+            IEditableCollectionView items = TrackTableDataGrid.Items;
+            if (!items.IsEditingItem && !items.IsAddingNew)
+                TrackTableDataGrid.Items.Refresh(); 
         }
 
         private void button1_Click(object sender, RoutedEventArgs e)

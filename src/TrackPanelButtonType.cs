@@ -5,7 +5,6 @@ namespace ColorTrack
     /// </summary>
     public enum TrackPanelButtonType
     {
-        None,
         UpOneLevel,
         NewTrack,
         Directory,

@@ -33,9 +33,9 @@ namespace ColorTrack
 
             if (info != null)
             {
-                // None and NewTrack entries stay visible whatever the search text. Objects of
+                // UpOneLevel and NewTrack entries stay visible whatever the search text. Objects of
                 // other types and unknown button types are hidden.
-                if (info.trackPanelButtonType == TrackPanelButtonType.None || info.trackPanelButtonType==TrackPanelButtonType.NewTrack)
+                if (info.trackPanelButtonType == TrackPanelButtonType.UpOneLevel || info.trackPanelButtonType==TrackPanelButtonType.NewTrack)
                 {
                     return true;
                 }

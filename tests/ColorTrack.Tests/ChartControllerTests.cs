@@ -67,13 +67,13 @@ namespace ColorTrack.Tests
         }
 
         [Fact]
-        public void AddAirNumberChangesFromASecondBeforeTheChosenTimeUntilAnotherNumber()
+        public void AddAirNumberChangesFromTheChosenTimeUntilAnotherNumber()
         {
             ChartController chart = Roast.Record(1, 1, 1, 1, 1);
-            chart.OnAddAirNumber(null, new SenderEventArgs(5, 0, 3, false));
-            chart.OnAddAirNumber(null, new SenderEventArgs(3, 0, 2, false));
+            chart.OnAddAirNumber(null, new SenderEventArgs(5, 0, 2, false));
+            chart.OnAddAirNumber(null, new SenderEventArgs(3, 0, 1, false));
             Roast.Tick(chart, 6);
-            chart.OnAddAirNumber(null, new SenderEventArgs(7, 0, 7, false));
+            chart.OnAddAirNumber(null, new SenderEventArgs(7, 0, 6, false));
             Roast.Tick(chart, 7);
 
             Assert.Equal(new[] { "3", "5", "5", "5", "5", "7", "7" }, Roast.Column(chart, "Air"));

@@ -42,6 +42,7 @@ namespace ColorTrack.Tests
         {
             TrackPanelFilter filter = new TrackPanelFilter("KENYA");
 
+            Assert.True(filter.FilterItem(new TrackPanelDisplayInfo { trackPanelButtonType = TrackPanelButtonType.UpOneLevel }));
             Assert.True(filter.FilterItem(new TrackPanelDisplayInfo { trackPanelButtonType = TrackPanelButtonType.NewTrack }));
             Assert.True(filter.FilterItem(Track("Kenya AA", "2026-01-15 08:00:00", "a.xml")));
             Assert.False(filter.FilterItem(Track("Brazil", "2026-01-15 08:00:00", "b.xml")));
