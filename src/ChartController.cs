@@ -298,6 +298,7 @@ namespace ColorTrack
             {
                 tf.FileChanged = true;
                 point = 0;
+                plotSeriesInd = _index;
 
                 ResetValues();
                 // Each call adds the handlers again, so every call must be paired with StopDataAcq
@@ -1352,6 +1353,12 @@ namespace ColorTrack
                 RemoveFieldMap(rowbaseExhaustTemp);
                 RemoveFieldMap(rowbaseGas);
                 RemoveFieldMap(rowbaseAir);
+                // SetFixedAxis may have made BaseElapsedTime the X field; the live time takes it
+                // back.
+                RemoveFieldMap(rowbaseElapsedTime);
+                ChartFX.WinForms.FieldMap fm = FindFieldMap(rowElapsedTime);
+                if (fm != null)
+                    fm.Usage = ChartFX.WinForms.FieldUsage.XValue;
 
                 RemoveColumn(_dataPoints, rowbaseElapsedTime);
                 RemoveColumn(_dataPoints, rowbaseLaserReading);

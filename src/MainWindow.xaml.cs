@@ -180,6 +180,7 @@ namespace ColorTrack
                 XmlTextReader r = new XmlTextReader(stream);
                 XmlDocument doc = new XmlDocument();
                 doc.Load(r);
+                r.Close();
                 doc.Save("DefaultTrackFile.xml");
             }
         }
@@ -563,6 +564,11 @@ namespace ColorTrack
         {
             if (_roastTimer1Started == false) //start
             {
+                // While an auto start is already waiting, a second one is not armed.
+                if (_bwStarter != null && _bwStarter.IsBusy)
+                {
+                    return;
+                }
                 // A saved or opened track must be replaced with New before recording, because
                 // recording writes into the current track.
                 if (_fileLoaded == true)
@@ -911,6 +917,7 @@ namespace ColorTrack
             {
                 if (_roastTimer2Started == false)
                 {
+                    _roastTimer2.TimerTicked -= OnTimer2Ticked;
                     _roastTimer2.TimerTicked += new System.EventHandler<SenderEventArgs>(OnTimer2Ticked);
                     _roastTimer2.Start();
                     _roastTimer2Started = true;
@@ -1290,7 +1297,7 @@ namespace ColorTrack
         {
             try
             {
-                if (dataTableMetaData != null || dataTablePermanentMetaData != null)
+                if (dataTableMetaData != null && dataTablePermanentMetaData != null)
                 {
                     dataTableMetaData.Clear();
                     dataTablePermanentMetaData.Clear();
@@ -1466,10 +1473,12 @@ namespace ColorTrack
         /// The current file path is recovered from the window title. A title of
         /// "ColorTrack-Realtime Kenya.xml" yields _CurrentDirectory + "\Kenya.xml". The trim also
         /// removes the extra space left by the two-space title that SaveFileAfterStop sets. Any
-        /// change to the title format must keep the "ColorTrack-Realtime " prefix.
+        /// change to the title format must keep the "ColorTrack-Realtime " prefix. The bare title
+        /// of a new track names no file and yields "".
         /// </summary>
         private string GetCurrentFileName()
         {
+            if (Title == "ColorTrack-Realtime") return "";
             string CurrentFile = Title;
             CurrentFile = CurrentFile.Replace("ColorTrack-Realtime ", "");
             CurrentFile = CurrentFile.Trim();
@@ -1483,7 +1492,7 @@ namespace ColorTrack
 
             if (filepath == "")
             {
-                filepath = "Untitled_ColorTrack" + DateTime.Now.ToString() + ".xml";
+                filepath = _CurrentDirectory + "\\Untitled_ColorTrack" + DateTime.Now.ToString("HH.mm.ss MM-dd-yyyy") + ".xml";
             }
 
             try
@@ -1873,7 +1882,8 @@ namespace ColorTrack
         }
 
         /// <summary>
-        /// The save prompt is skipped during a roast, and OpenFile then refuses to open.
+        /// The save prompt and the new title are skipped during a roast, and OpenFile then refuses
+        /// to open.
         /// </summary>
         private void ProcessDblClkTrack(TrackPanelDisplayInfo selectedItem)
         {
@@ -1883,7 +1893,8 @@ namespace ColorTrack
             }
             string filename = selectedItem.filename;
             string filenameParsed = Path.GetFileName(filename);
-            this.Title = "ColorTrack-Realtime " + System.IO.Path.GetFileName(filenameParsed);
+            if (_StartRecording == false)
+                this.Title = "ColorTrack-Realtime " + System.IO.Path.GetFileName(filenameParsed);
             OpenFile(filename);
         }
 
@@ -2579,7 +2590,9 @@ namespace ColorTrack
             {
 
                 MessageBox.Show("Auto start cancelled", "Message", MessageBoxButton.OK, MessageBoxImage.Exclamation);
-                ChangeButton1ToStoppedStyle();               
+                // A Manual Start that cancelled the wait keeps the started look.
+                if (_roastTimer1Started == false)
+                    ChangeButton1ToStoppedStyle();               
             }
             else
             {
@@ -2622,7 +2635,7 @@ namespace ColorTrack
             Boolean autoStopAbove = Properties.Settings.Default.StartStopAbove;
             if (autoStopAbove == true)
             {
-                while (_tempLaserNumber < autoStop)
+                while (_tempLaserNumber <= autoStop)
                 {
                     if (_bwStopper.CancellationPending == true)
                     {
@@ -2635,7 +2648,7 @@ namespace ColorTrack
             }
             else
             {
-                while (_tempLaserNumber > autoStop)
+                while (_tempLaserNumber >= autoStop)
                 {
                     if (_bwStopper.CancellationPending == true)
                     {
@@ -2692,6 +2705,8 @@ namespace ColorTrack
                     return;
                 }
 
+                // A waiting auto start is cancelled, so it cannot start the roast a second time.
+                CancelWorkStarter();
                 StartDataAcqRoastTimer();
             }
             else

@@ -115,7 +115,7 @@ namespace ColorTrack
                 string[] deviceNames = DaqSystem.Local.GetPhysicalChannels(PhysicalChannelTypes.AI, PhysicalChannelAccess.External);
                 for (int i = 0; i < deviceNames.Length; i++)
                 {
-                    if (deviceNames[i].Contains(devName))
+                    if (devName != "" && deviceNames[i].Contains(devName))
                     {
                         return i;
                     }
@@ -129,8 +129,8 @@ namespace ColorTrack
             return -1;
         }
         /// <summary>
-        /// A second start while a task exists is refused; every failure is shown to the user and
-        /// releases the task through StopDataAcq.
+        /// A second start while a task exists is refused and shown, and the running task goes on;
+        /// every other failure is shown to the user and releases the task through StopDataAcq.
         /// </summary>
         public void StartDataAcq()
         {
@@ -139,7 +139,8 @@ namespace ColorTrack
             {
                 if (myTask != null)
                 {
-                    throw new Exception("Track already started");
+                    System.Windows.Forms.MessageBox.Show("Track already started", "NI Thermocouple Exception");
+                    return;
                 }
 
                 myTask = new NationalInstruments.DAQmx.Task("ThermoDataAcq");
@@ -240,7 +241,8 @@ namespace ColorTrack
 
                         average[i] /= (data.Length / _numChannels);
                     }
-                    ThermoReadingCompleted(this, new ReadingCompletedEventArgs(average[0], average[1], DateTime.Now));
+                    if (ThermoReadingCompleted != null)
+                        ThermoReadingCompleted(this, new ReadingCompletedEventArgs(average[0], average[1], DateTime.Now));
 
                     // Re-arming here keeps acquisition continuous; each read waits for the
                     // previous one to finish.

@@ -70,7 +70,7 @@ namespace ColorTrack
                 string[] deviceNames = DaqSystem.Local.GetPhysicalChannels(PhysicalChannelTypes.AI, PhysicalChannelAccess.External);
                 for (int i = 0; i < deviceNames.Length; i++)
                 {
-                    if (deviceNames[i].Contains(devName + "/" + channelName))
+                    if (devName != "" && deviceNames[i].Contains(devName + "/" + channelName))
                     {
                         return i;
                     }
@@ -90,11 +90,12 @@ namespace ColorTrack
         {
             try
             {
-                // A second start while a task exists is refused; failures release the task before
-                // the message is shown.
+                // A second start while a task exists is refused and the running task goes on; other
+                // failures release the task before the message is shown.
                 if (tTask != null)
                 {
-                    throw new Exception("Track already started");
+                    System.Windows.Forms.MessageBox.Show("Track already started");
+                    return;
                 }
                 tTask = new NationalInstruments.DAQmx.Task("VoltageDataAcq");
                 string[] deviceNames = DaqSystem.Local.GetPhysicalChannels(PhysicalChannelTypes.AI, PhysicalChannelAccess.External);
@@ -107,6 +108,10 @@ namespace ColorTrack
                     if (_devLaser < 0)
                     {
                         throw new Exception("Laser not detected (Model: USB-6008)");
+                    }
+                    if (_devTemp < 0 || _devHumidity < 0)
+                    {
+                        throw new Exception("Ambient Temp/Humidity not detected (Model: USB-6008)");
                     }
                     // Creation order laser, ambient, humidity fixes the row order readData
                     // expects; each channel is read single-ended over 0 to 10 V.
@@ -123,9 +128,8 @@ namespace ColorTrack
                     int numChannelsToRead = tTask.Stream.ChannelsToRead;
 
                     analogInReader = new AnalogMultiChannelReader(tTask.Stream);
-                    analogInReader.BeginReadMultiSample(numSamples, readData, tTask);
-
                     analogInReader.SynchronizeCallbacks = true;
+                    analogInReader.BeginReadMultiSample(numSamples, readData, tTask);
                 }
                 else
                 {

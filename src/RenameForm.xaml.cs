@@ -90,15 +90,17 @@ namespace ColorTrack
                     string old = filePath + "\\" + oldFileName;
                     System.IO.File.Move(old, newFileNameFullPath);
                 }
+                this.DialogResult = true;
             }
             catch (Exception ex)
             {
-                // Failures are only shown to the user and are not rethrown.
+                // Failures are shown to the user and close the dialog as cancelled, so the caller
+                // keeps the old name.
                 MessageBox.Show(ex.Message, "Error");
+                this.DialogResult = false;
             }
             finally
             {
-                this.DialogResult = true;
                 this.Close();
             }
         }

@@ -124,7 +124,8 @@ namespace ColorTrack
                 {
                     if (sp.BytesToRead>0)
                     {
-                        for (int i = 0; i < sp.BytesToRead; i++)
+                        int bytesToRead = sp.BytesToRead;
+                        for (int i = 0; i < bytesToRead; i++)
                         {
                             int q = sp.ReadByte();
 

@@ -28,7 +28,7 @@ namespace ColorTrack
         public object ConvertBack(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             double height = (double)value;
-            return height + 120;
+            return height + 30;
         }
     }
 }

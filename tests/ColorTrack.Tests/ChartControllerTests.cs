@@ -97,6 +97,7 @@ namespace ColorTrack.Tests
             Assert.Equal(DBNull.Value, chart.GetTable().Rows[0][0]);
             Assert.Equal(10, chartCtrl.Series.Count);
             Assert.Same(chartCtrl.AxisY2, chartCtrl.Series[(int)ChartController.Series.BaseExhaustTemp].AxisY);
+            chart.SetFixedAxis(150, 600);
 
             chart.OnStartRecording(null, new SenderEventArgs("start"));
             for (int second = 1; second <= 3; second++)
@@ -110,6 +111,7 @@ namespace ColorTrack.Tests
             Assert.Equal(6, chart.GetTable().Columns.Count);
             Assert.Equal(new[] { "ColorTrackReading", "DrumTemp", "ExhaustTemp", "Gas", "Air" },
                 chartCtrl.DataSourceSettings.Fields.Where(f => f.Usage == FieldUsage.Value).Select(f => f.Name));
+            Assert.Equal(new[] { "ElapsedTime" }, chartCtrl.DataSourceSettings.Fields.Where(f => f.Usage == FieldUsage.XValue).Select(f => f.Name));
         }
 
         [Fact]
